@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Xml.Serialization;
 
 namespace ChessLib {
   /// <summary>
@@ -31,7 +30,6 @@ namespace ChessLib {
     /// The opening lines, each the moves of a line separated by spaces.
     /// </summary>
     public List<string> Openings { get; set; } = new List<string>();
-    [XmlIgnore]
     public bool IsThinking { get { return thinking; } }
     #endregion
 
