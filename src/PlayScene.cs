@@ -169,6 +169,7 @@ namespace WPChessWell
               }
               break;
             case MoveState.DraggingPiece:
+            case MoveState.EditModeDraggingPiece:
               if (input.Gestures.Count > 0) {
                 if (ContainsGestureType(input.Gestures, GestureType.DragComplete, ref sample)) {
                   Vector2 boardPos;

@@ -119,6 +119,11 @@ public partial class GamePage : PhoneApplicationPage {
     // When page is navigated from, deactivate timer etc.
     protected override void OnNavigatedFrom(NavigationEventArgs e) {
         timer.Stop();
+        // The listener is added again when the page is navigated to.
+        if (App.ChessGame != null) {
+            App.ChessGame.ChessComputer.DoneThinking -=
+                new ChessLib.ChessComputer.DoneThinkingHandler(playScene.ChessComputerDoneThinking);
+        }
         GraphicsDeviceExtensions.SetSharingMode(
             SharedGraphicsDeviceManager.Current.GraphicsDevice, false);
         base.OnNavigatedFrom(e);
