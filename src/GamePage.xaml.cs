@@ -1,4 +1,4 @@
-// WPChessWell.cs
+// GamePage.xaml.cs
 // Version 1.2.0.0
 
 namespace WPChessWell {
