@@ -132,94 +132,91 @@ namespace WPChessWell
       if (App.ChessGame.GameState == ChessGameState.Ongoing || MoveState == MoveState.AnimatingMove) {
         GestureSample sample = new GestureSample();
 
-        bool b = false;
-        if (!b) {
-          switch (MoveState) {
-            case MoveState.None:
-              if (input.Gestures.Count > 0) {
-                switch (input.Gestures[0].GestureType) {
-                  case GestureType.FreeDrag:
-                    Vector2 drag;
-                    if (boardSection.HitTest(input.Gestures[0].Position, out drag)) {
-                      boardSection.StartDragPiece(drag);
-                      // StartDragPiece may have changed the state already. When the drag begins
-                      // and finishes within the same frame, the drop is completed here.
-                      if ((MoveState == MoveState.DraggingPiece || MoveState == MoveState.EditModeDraggingPiece) &&
-                          ContainsGestureType(input.Gestures, GestureType.DragComplete, ref sample)) {
-                        if (boardSection.HitTest(mousePos, out drag)) {
-                          boardSection.EndDragPiece(drag);
-                        }
-                        // EndDragPiece may enter promotion or game over. Only otherwise does the
-                        // state return to None.
-                        if (MoveState == MoveState.PromotingPawn) {
-                          promotionDialog.Visible = true;
-                        } else if (MoveState != MoveState.GameOver) {
-                          MoveState = MoveState.None;
-                        }
+        switch (MoveState) {
+          case MoveState.None:
+            if (input.Gestures.Count > 0) {
+              switch (input.Gestures[0].GestureType) {
+                case GestureType.FreeDrag:
+                  Vector2 drag;
+                  if (boardSection.HitTest(input.Gestures[0].Position, out drag)) {
+                    boardSection.StartDragPiece(drag);
+                    // StartDragPiece may have changed the state already. When the drag begins
+                    // and finishes within the same frame, the drop is completed here.
+                    if ((MoveState == MoveState.DraggingPiece || MoveState == MoveState.EditModeDraggingPiece) &&
+                        ContainsGestureType(input.Gestures, GestureType.DragComplete, ref sample)) {
+                      if (boardSection.HitTest(mousePos, out drag)) {
+                        boardSection.EndDragPiece(drag);
+                      }
+                      // EndDragPiece may enter promotion or game over. Only otherwise does the
+                      // state return to None.
+                      if (MoveState == MoveState.PromotingPawn) {
+                        promotionDialog.Visible = true;
+                      } else if (MoveState != MoveState.GameOver) {
+                        MoveState = MoveState.None;
                       }
                     }
-                    break;
-                  case GestureType.Tap:
-                    Vector2 intPos;
-                    if (boardSection.HitTest(mousePos, out intPos)) {
-                      boardSection.SelectPiece(intPos);
-                    }
-                    break;
-                }
-              }
-              break;
-            case MoveState.DraggingPiece:
-            case MoveState.EditModeDraggingPiece:
-              if (input.Gestures.Count > 0) {
-                if (ContainsGestureType(input.Gestures, GestureType.DragComplete, ref sample)) {
-                  Vector2 boardPos;
-                  if (boardSection.HitTest(mousePos, out boardPos)) {
-                    boardSection.EndDragPiece(boardPos);
                   }
-                  if (MoveState == MoveState.PromotingPawn) {
-                    promotionDialog.Visible = true;
-                  } else if (MoveState != MoveState.GameOver) {
-                    MoveState = MoveState.None;
-                  }
-                }
-              }
-              break;
-            case MoveState.AnimatingMove:
-              // Post-increment: the state ends on the frame after the count reaches AnimationMax,
-              // so there are AnimationMax + 1 frames.
-              if (AnimationCount++ == AnimationMax) {
-                AnimationCount = 0;
-                AnimationMax = 0;
-                AnimationMove = null;
-                MoveState = MoveState.None;
-                if (App.ChessGame.GameState != ChessGameState.Ongoing) {
-                  MoveState = MoveState.GameOver;
-                }
-              }
-              break;
-            case MoveState.SelectedPiece:
-              if (input.Gestures.Count > 0) {
-                if (input.Gestures[0].GestureType == GestureType.Tap) {
+                  break;
+                case GestureType.Tap:
                   Vector2 intPos;
                   if (boardSection.HitTest(mousePos, out intPos)) {
-                    boardSection.MoveSelectedPiece(intPos);
+                    boardSection.SelectPiece(intPos);
                   }
-                  if (MoveState == MoveState.PromotingPawn)
-                    promotionDialog.Visible = true;
+                  break;
+              }
+            }
+            break;
+          case MoveState.DraggingPiece:
+          case MoveState.EditModeDraggingPiece:
+            if (input.Gestures.Count > 0) {
+              if (ContainsGestureType(input.Gestures, GestureType.DragComplete, ref sample)) {
+                Vector2 boardPos;
+                if (boardSection.HitTest(mousePos, out boardPos)) {
+                  boardSection.EndDragPiece(boardPos);
+                }
+                if (MoveState == MoveState.PromotingPawn) {
+                  promotionDialog.Visible = true;
+                } else if (MoveState != MoveState.GameOver) {
+                  MoveState = MoveState.None;
                 }
               }
-              break;
-            case MoveState.PromotingPawn:
-              // Any press closes the dialog; a piece is chosen only if the press lands on it.
-              if (mouseState.LeftButton == ButtonState.Pressed) {
-                MoveState = MoveState.None;
-                Vector2 intPos;
-                if (promotionDialog.HitTest(mousePos, out intPos))
-                  promotionDialog.Click(intPos);
-                promotionDialog.Visible = false;
+            }
+            break;
+          case MoveState.AnimatingMove:
+            // Post-increment: the state ends on the frame after the count reaches AnimationMax,
+            // so there are AnimationMax + 1 frames.
+            if (AnimationCount++ == AnimationMax) {
+              AnimationCount = 0;
+              AnimationMax = 0;
+              AnimationMove = null;
+              MoveState = MoveState.None;
+              if (App.ChessGame.GameState != ChessGameState.Ongoing) {
+                MoveState = MoveState.GameOver;
               }
-              break;
-          }
+            }
+            break;
+          case MoveState.SelectedPiece:
+            if (input.Gestures.Count > 0) {
+              if (input.Gestures[0].GestureType == GestureType.Tap) {
+                Vector2 intPos;
+                if (boardSection.HitTest(mousePos, out intPos)) {
+                  boardSection.MoveSelectedPiece(intPos);
+                }
+                if (MoveState == MoveState.PromotingPawn)
+                  promotionDialog.Visible = true;
+              }
+            }
+            break;
+          case MoveState.PromotingPawn:
+            // Any press closes the dialog; a piece is chosen only if the press lands on it.
+            if (mouseState.LeftButton == ButtonState.Pressed) {
+              MoveState = MoveState.None;
+              Vector2 intPos;
+              if (promotionDialog.HitTest(mousePos, out intPos))
+                promotionDialog.Click(intPos);
+              promotionDialog.Visible = false;
+            }
+            break;
         }
       }
       lastMouseState = mouseState;
